@@ -40,8 +40,8 @@ public class BonusCard : MonoBehaviour
 
     void Awake()
     {
-        // Bomb draws on MaxBonusCount; every other type draws on MinBonusCount.
-        bonusPlayerSetting = bonusCardType == BonusCardType.Bomb
+        // Max draws on MaxBonusCount; every other type draws on MinBonusCount.
+        bonusPlayerSetting = bonusCardType == BonusCardType.Max
             ? Managers.PlayerManager.MaxBonusCount
             : Managers.PlayerManager.MinBonusCount;
 
@@ -92,7 +92,7 @@ public class BonusCard : MonoBehaviour
         // The pooled card comes back inactive, so it is set up and positioned before activation to
         // avoid showing stale state for a frame.
         var cardInstance = GameController.i.cardPool.Get();
-        cardInstance.Value = bonusCardType == BonusCardType.Bomb ? CardValue.Max : CardValue.Min;
+        cardInstance.Value = bonusCardType == BonusCardType.Max ? CardValue.Max : CardValue.Min;
         cardInstance.Orientation = CardOrientation.FaceUp;
         cardInstance.IsBonusCard = true;
         cardInstance.MoveToWorldPoint(rectTransform.GetWorldCenter());
