@@ -121,7 +121,7 @@ namespace UnityEngine
             string file = Directory.Exists(folder)
                 ? Directory.GetFiles(folder, Path.GetFileName(path) + ".*").FirstOrDefault()
                 : null;
-            return file == null ? null : new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) } as T;
+            return file == null ? null : new TextAsset(File.ReadAllText(file)) as T;
         }
     }
 

@@ -29,10 +29,6 @@ namespace UnityEngine
             set => localPosition = parent == null ? value : parent.InverseTransformPoint(value);
         }
 
-        public int childCount => children.Count;
-
-        public Transform GetChild(int index) => children[index];
-
         public void SetAsLastSibling()
         {
             if (parent != null)
