@@ -205,8 +205,7 @@ public class Card : MonoBehaviour
         }
         else
         {
-            // The face-down branch uses skinData.faceUpImage.
-            image.sprite = skinData.faceUpImage;
+            image.sprite = skinData.faceDownImage;
         }
     }
 

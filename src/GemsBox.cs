@@ -51,8 +51,7 @@ public class GemsBox : MonoBehaviour
 
         float speed = 1.0f / highlightDuration;
         float progress = 0.0f;
-        // Scale rises to 1.15 over the first half and returns to 1 in the second. The loop can
-        // exit just short of 1, leaving the scale slightly above one.
+        // Scale rises to 1.15 over the first half and returns to 1 in the second.
         while (progress < 1.0f)
         {
             if (progress < 0.5f)
@@ -69,5 +68,8 @@ public class GemsBox : MonoBehaviour
             progress += Time.deltaTime * speed;
             yield return null;
         }
+
+        // Sets the exact end scale, since the loop may stop before progress reaches 1.
+        transform.localScale = Vector3.one;
     }
 }

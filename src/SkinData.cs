@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class SkinData : ScriptableObject
 {
-    public Sprite faceUpImage;
+    public Sprite faceDownImage;
     public Sprite positiveImage;
     public Sprite negativeImage;
     public Sprite minBonusImage;

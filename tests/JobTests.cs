@@ -276,7 +276,7 @@ public class JobTests
         Play();
         Player.CurrentSkinIndex.Value = 1;
         Assert.Equal("dark.positive", MainScene.FindCard(5).GetComponent<Image>().sprite.name);
-        Assert.Equal("dark.faceUp", MainScene.FindCard(0).GetComponent<Image>().sprite.name);
+        Assert.Equal("dark.faceDown", MainScene.FindCard(0).GetComponent<Image>().sprite.name);
     }
 
     [Fact]
