@@ -149,7 +149,7 @@ public class Card : MonoBehaviour
 
         rectTransform.localScale = initialScale;
         rectTransform.localRotation = Quaternion.Euler(Vector3.zero);
-        image.color = new Color(1f, 1f, 1f, 1f);
+        image.color = Color.white;
 
         var tmpColor = valueText.color;
         tmpColor.a = 1f;
@@ -351,8 +351,7 @@ public class Card : MonoBehaviour
         float progress = 0f;
         while (progress < 0.5f)
         {
-            float tmpProgress = progress * 2f;
-            transform.localScale = Vector3.Lerp(initialScale, zeroScale, tmpProgress);
+            transform.localScale = Vector3.Lerp(initialScale, zeroScale, progress * 2f);
             progress += Time.deltaTime * speed;
             yield return null;
         }
@@ -363,8 +362,7 @@ public class Card : MonoBehaviour
 
         while (progress < 1f)
         {
-            float tmpProgress = (progress - 0.5f) * 2f;
-            transform.localScale = Vector3.Lerp(zeroScale, initialScale, tmpProgress);
+            transform.localScale = Vector3.Lerp(zeroScale, initialScale, (progress - 0.5f) * 2f);
             progress += Time.deltaTime * speed;
             yield return null;
         }
