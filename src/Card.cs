@@ -244,7 +244,7 @@ public class Card : MonoBehaviour
 
     public void OnBeginDrag(BaseEventData baseData)
     {
-        var updatedBaseData = (PointerEventData)baseData;
+        var eventData = (PointerEventData)baseData;
 
         // Daily-challenge, face-down and held cards cannot be dragged.
         if (IsDailyChallenge || Orientation == CardOrientation.FaceDown || IsInHolder)
@@ -252,7 +252,7 @@ public class Card : MonoBehaviour
             return;
         }
 
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(rectTransform, updatedBaseData.position, Camera.main, out dragOffset);
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(rectTransform, eventData.position, Camera.main, out dragOffset);
         dragInitialPosition = rectTransform.anchoredPosition;
         // Turning off raycasts lets the drop target under the pointer receive the Drop and enter
         // events instead of this card.
@@ -269,11 +269,11 @@ public class Card : MonoBehaviour
             return;
         }
 
-        var updatedBaseData = (PointerEventData)baseData;
+        var eventData = (PointerEventData)baseData;
 
         RectTransformUtility.ScreenPointToLocalPointInRectangle(
             ParentRectTransform,
-            updatedBaseData.position,
+            eventData.position,
             Camera.main,
             out Vector2 currentPosition);
 

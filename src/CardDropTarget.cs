@@ -81,8 +81,8 @@ public class CardDropTarget : MonoBehaviour
             return;
         }
 
-        var updatedBaseData = (PointerEventData)baseData;
-        if (GetDraggedCard(updatedBaseData) == null)
+        var eventData = (PointerEventData)baseData;
+        if (GetDraggedCard(eventData) == null)
         {
             return;
         }
@@ -105,8 +105,8 @@ public class CardDropTarget : MonoBehaviour
             return;
         }
 
-        var updatedBaseData = (PointerEventData)baseData;
-        var dragCard = GetDraggedCard(updatedBaseData);
+        var eventData = (PointerEventData)baseData;
+        var dragCard = GetDraggedCard(eventData);
         if (dragCard == null)
         {
             return;
